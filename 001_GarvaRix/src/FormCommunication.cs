@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using GarvaRix.Properties;
 using System.ComponentModel;
 using System.Drawing;
+using JalriZo;
 
 
 namespace GarvaRix
@@ -95,6 +96,8 @@ namespace GarvaRix
         public FormCommunication(string[] args_)
         {
             UrlStr = "https://dbi.tbconline.ge/dbi/dbiService";
+            string ServiceUrl = System.Configuration.ConfigurationManager.AppSettings["BankServiceUrl"];
+            if (!string.IsNullOrEmpty(ServiceUrl)) UrlStr = ServiceUrl;
 
             DataSetForImport = new DataSet();
 

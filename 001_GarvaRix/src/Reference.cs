@@ -27,7 +27,13 @@ namespace GarvaRix {
             }
         }
     }
+
+    public class PaymentStatusDataIo { }
 }
+
+public class ChangePasswordCompletedEventArgs : System.EventArgs { }
+
+public class GetAccountMovementsCompletedEventArgs : System.EventArgs { }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
 public delegate void ChangePasswordCompletedEventHandler(object sender, ChangePasswordCompletedEventArgs e);

@@ -15,4 +15,24 @@ namespace GarvaRix
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.0.30319.1")]
     public delegate void GetPaymentOrderStatusCompletedEventHandler(object sender, GetPaymentOrderStatusCompletedEventArgs e);
+    /// <summary>
+    /// Progress or result of a command: RetCode 0 is a final result, 1 a message to show.
+    /// </summary>
+    public class TBCConnectionArgs : EventArgs
+    {
+        public int RetCode;
+        public string ErrorDesctription;
+
+        public TBCConnectionArgs(int code, string text)
+        {
+            RetCode = code;
+            ErrorDesctription = text;
+        }
+    }
+
+    public class ImportSinglePaymentOrdersCompletedEventArgs : EventArgs { }
+
+    public class ImportBatchPaymentOrderCompletedEventArgs : EventArgs { }
+
+    public class GetPaymentOrderStatusCompletedEventArgs : EventArgs { }
 }

@@ -58,8 +58,8 @@ namespace GarvaRix
             DataDT.Columns.Add("TaxpayerName", typeof(string));
             // Both rows take the current time, so the dates in the file change on every run. The
             // first row leaves the payer and beneficiary names and codes as empty strings.
-            DataDT.Rows.Add(System.DateTime.Now,"D/N123","","","","","GE00TB0000000000000003","","","","", "GE00TB0000000000000004", "IBC555", "Iner Bank ", 1.11, "GEL", "GE00BG0000000000000002", "კომენტარი", "დამატეითი ინფორმაცია", "T/C100321456", "000000001", "Tax payer name");
-            DataDT.Rows.Add(System.DateTime.Now, "D/N123", "000000001", "კომპანია ალფა", "BAGAGE22", "საქართველოს ბანკი", "GE00BG0000000000000001", "000000002", "კომპანია ბეტა", "BAGAGE22", "საქართველოს ბანკი", "GE00BG0000000000000002", "IBC555", "Iner Bank ", 2.22, "GEL", "GE00BG0000000000000002", "კომენტარი 2", "დამატეითი ინფორმაცია2", "T/C100321456", "000000001", "Tax payer name");
+            DataDT.Rows.Add(System.DateTime.Now,"D/N123","","","","","GE00TB0000000000000003","","","","", "GE00TB0000000000000004", "IBC555", "Iner Bank ", 1.11, "GEL", "", "GE00BG0000000000000002", "კომენტარი", "დამატეითი ინფორმაცია", "T/C100321456", "000000001", "Tax payer name");
+            DataDT.Rows.Add(System.DateTime.Now, "D/N123", "000000001", "კომპანია ალფა", "BAGAGE22", "საქართველოს ბანკი", "GE00BG0000000000000001", "000000002", "კომპანია ბეტა", "BAGAGE22", "საქართველოს ბანკი", "GE00BG0000000000000002", "IBC555", "Iner Bank ", 2.22, "GEL", "", "GE00BG0000000000000002", "კომენტარი 2", "დამატეითი ინფორმაცია2", "T/C100321456", "000000001", "Tax payer name");
 
             // The command table is added first, so its element comes ahead of the payment rows in
             // the file.

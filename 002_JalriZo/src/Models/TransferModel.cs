@@ -18,4 +18,20 @@ namespace JalriZo.Models
         [XmlElement("PMTRQ")]
         public PMTRQ PMTRQ { get; set; }
     }
+    /// <summary>
+    /// One payment: its kind, document number, both accounts, the receiver's name, the amount with
+    /// its currency and the purpose, named as in the statement's PMTINFO.
+    /// </summary>
+    [XmlRoot(ElementName = "PMTRQ")]
+    public class PMTRQ
+    {
+        public string PMTTYPE { get; set; }
+        public string DOC_NUM { get; set; }
+        public string SENDER_ACC { get; set; }
+        public string RECEIVER_ACC { get; set; }
+        public string RECEIVER_ACC_NAME { get; set; }
+        public decimal AMOUNT { get; set; }
+        public string CCY { get; set; }
+        public string DESCRIP { get; set; }
+    }
 }
