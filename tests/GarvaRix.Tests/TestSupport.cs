@@ -31,8 +31,7 @@ namespace GarvaRix.Tests
             process = Process.Start(new ProcessStartInfo("python3", "-u \"" + Path.Combine(stubs, script) + "\" --port 0 --data \"" + DataFolder + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
             Url = "http://" + process.StandardOutput.ReadLine().Split(' ').Last() + "/";
-            process.OutputDataReceived += (s, e) => { };
-            process.BeginOutputReadLine();
+            process.StandardOutput.ReadToEndAsync();
         }
 
         public List<JObject> Stored()
