@@ -62,7 +62,7 @@ def order(elem, debit_account=""):
          "debitAccount": text(elem, "debitAccount", "accountNumber") or debit_account,
          "creditAccount": text(elem, "creditAccount", "accountNumber"),
          "amount": text(elem, "amount", "amount"), "currency": text(elem, "amount", "currency"),
-         "description": text(elem, "description")}
+         "description": text(elem, "description"), "beneficiaryName": text(elem, "beneficiaryName")}
     try:
         positive = Decimal(o["amount"]) > 0
     except InvalidOperation:

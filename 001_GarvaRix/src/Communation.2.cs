@@ -121,6 +121,7 @@ namespace GarvaRix
                 {
                     FormError fForm = new FormError(ErrorDT, PaymentDataTable);
                     fForm.ShowDialog();
+                    fForm.Dispose();
                     if (TBCConnectionEvent != null)
                     {
                         TBCConnectionArgs e = new TBCConnectionArgs(0, "ResultCode:Error");
@@ -366,7 +367,7 @@ namespace GarvaRix
             }
             else
             {
-                _test_.beneficiaryName = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim().Substring(0, i - 1);
+                _test_.beneficiaryName = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim().Substring(0, i).Trim();
                 _test_.beneficiaryAddress = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim().Substring(i + 1).Trim();
             }
 
@@ -491,6 +492,7 @@ namespace GarvaRix
                 {
                     FormError fForm = new FormError(ErrorDT, PaymentDataTable);
                     fForm.ShowDialog();
+                    fForm.Dispose();
                     if (TBCConnectionEvent != null)
                     {
                         TBCConnectionArgs e = new TBCConnectionArgs(0, "ResultCode:Error");

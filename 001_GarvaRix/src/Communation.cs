@@ -70,6 +70,8 @@ namespace GarvaRix
             // Kept in a field so the same DataSet is available to the rest of the instance after
             // dispatch.
             DataSetForImport = DataSetForImport_;
+            // Each command starts with no result rows, so an earlier send's errors are not shown again.
+            ErrorDT.Rows.Clear();
             switch (DataSetForImport.Tables[0].Rows[0]["Command"].ToString())
             {
                 // Both single-payment commands share one path; Payment decides the order type per
@@ -140,7 +142,7 @@ namespace GarvaRix
         #region Outcome
         /// <summary>
         /// Shared result table for all sends on this instance; its columns are created on the first
-        /// FillErrorDT call, and nothing shown clears its rows, so they accumulate across calls.
+        /// FillErrorDT call, and SendAndReceave clears its rows before each command.
         /// </summary>
         DataTable ErrorDT = new DataTable();
         /// <summary>
@@ -197,7 +199,7 @@ namespace GarvaRix
 
                 }
             }
-            int InputError = ErrorDT.Columns.Count;
+            int InputError = ErrorDT.Rows.Count;
             PaymentOrderResultIo[] result;
             try
             {
@@ -205,17 +207,21 @@ namespace GarvaRix
                 // also applies to every later connection in the process.
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                 // A thrown exception becomes one ErrorDT row with code "1" and the exception text;
-                // a normal return adds a row with an empty code and the success text.
-                result = myPayment.ImportSinglePaymentOrders(paymentOrders);
-                FillErrorDT(InputError, "", "გაგზავნილია Transfer succeeded");
+                // a normal return adds a row with an empty code and the success text. Nothing is
+                // sent while a builder has recorded an error, since its row's slot is then empty.
+                if (InputError == 0)
+                {
+                    result = myPayment.ImportSinglePaymentOrders(paymentOrders);
+                    FillErrorDT(InputError, "", "გაგზავნილია Transfer succeeded");
+                }
             }
             catch (Exception ex)
             {
                 FillErrorDT(InputError, "1", ex.Message);
             }
             // Any row with a nonempty ResultCode counts as a failure, whether it came from a
-            // builder ("2" for a bad document number) or from the send ("1"). Only the first such
-            // row triggers the dialog, and the method then returns.
+            // builder ("2" for a bad document number or amount) or from the send ("1"). Only the
+            // first such row triggers the dialog, and the method then returns.
             for (int i = 0; i < ErrorDT.Rows.Count; i++)
                 if (ErrorDT.Rows[i]["ResultCode"].ToString() != "")
                 {
@@ -223,6 +229,7 @@ namespace GarvaRix
                     // Index next to its input row; ShowDialog blocks until the user closes it.
                     FormError formError = new FormError(ErrorDT, PaymentDataTable);
                     formError.ShowDialog();
+                    formError.Dispose();
                     if (h != null)
                     {
                         TBCConnectionArgs tBCConnectionArgs = new TBCConnectionArgs(0, "ResultCode:Error");
@@ -271,8 +278,8 @@ namespace GarvaRix
             paymentOrderIo.creditAccount.accountCurrencyCode = "GEL";
             paymentOrderIo.amount = new MoneyIo();
             // Decimal.Parse follows the current culture's decimal separator, and the Amount column
-            // is parsed without trimming; a parse failure here is not caught inside the builder.
-            paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[index]["Amount"].ToString());
+            // is parsed without trimming; a parse failure records error code "2" for this row.
+            if (!ParseAmount(PaymentDataTable, index, paymentOrderIo.amount)) return;
             paymentOrderIo.amount.currency = "GEL";
             paymentOrderIo.description = PaymentDataTable.Rows[index]["Nomination"].ToString().Trim();
             paymentOrderIo.additionalDescription = PaymentDataTable.Rows[index]["AdditionalInformation"].ToString().Trim();
@@ -330,7 +337,7 @@ namespace GarvaRix
             paymentOrderIo.beneficiaryName = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim();
             paymentOrderIo.beneficiaryTaxCode = PaymentDataTable.Rows[index]["BeneficiaryInn"].ToString().Trim();
             paymentOrderIo.amount = new MoneyIo();
-            paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[index]["Amount"].ToString());
+            if (!ParseAmount(PaymentDataTable, index, paymentOrderIo.amount)) return;
             paymentOrderIo.amount.currency = PaymentDataTable.Rows[index]["Currency"].ToString().Trim();
             paymentOrderIo.description = PaymentDataTable.Rows[index]["Nomination"].ToString().Trim();
             paymentOrderIo.additionalDescription = PaymentDataTable.Rows[index]["AdditionalInformation"].ToString().Trim();
@@ -368,7 +375,7 @@ namespace GarvaRix
             paymentOrderIo.beneficiaryName = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim();
             paymentOrderIo.beneficiaryTaxCode = PaymentDataTable.Rows[index]["BeneficiaryInn"].ToString().Trim();
             paymentOrderIo.amount = new MoneyIo();
-            paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[index]["Amount"].ToString());
+            if (!ParseAmount(PaymentDataTable, index, paymentOrderIo.amount)) return;
             paymentOrderIo.amount.currency = PaymentDataTable.Rows[index]["Currency"].ToString().Trim();
             paymentOrderIo.description = PaymentDataTable.Rows[index]["Nomination"].ToString().Trim();
             paymentOrderIo.additionalDescription = PaymentDataTable.Rows[index]["AdditionalInformation"].ToString().Trim();
@@ -407,7 +414,7 @@ namespace GarvaRix
             paymentOrderIo.creditAccount.accountCurrencyCode = PaymentDataTable.Rows[index]["Currency"].ToString().Trim();
 
             paymentOrderIo.amount = new MoneyIo();
-            paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[index]["Amount"].ToString());
+            if (!ParseAmount(PaymentDataTable, index, paymentOrderIo.amount)) return;
             paymentOrderIo.amount.currency = PaymentDataTable.Rows[index]["Currency"].ToString().Trim();
             paymentOrderIo.description = PaymentDataTable.Rows[index]["Nomination"].ToString().Trim();
             paymentOrderIo.additionalDescription = PaymentDataTable.Rows[index]["AdditionalInformation"].ToString().Trim();
@@ -422,10 +429,10 @@ namespace GarvaRix
             }
             else
             {
-                // The name ends one character before the slash and the address is everything after
-                // it, trimmed. For "ACME / Main St 1" the slash is at 5, so the name is
-                // Substring(0, 4) = "ACME" and the address is "Main St 1".
-                paymentOrderIo.beneficiaryName = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim().Substring(0, count - 1);
+                // The name is everything before the slash and the address everything after it,
+                // both trimmed. For "ACME / Main St 1" or "ACME/Main St 1" the name is "ACME" and
+                // the address is "Main St 1".
+                paymentOrderIo.beneficiaryName = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim().Substring(0, count).Trim();
                 paymentOrderIo.beneficiaryAddress = PaymentDataTable.Rows[index]["BeneficiaryName"].ToString().Trim().Substring(count + 1).Trim();
             }
 
@@ -517,6 +524,7 @@ namespace GarvaRix
                 {
                     FormError formError = new FormError(ErrorDT, PaymentDataTable);
                     formError.ShowDialog();
+                    formError.Dispose();
                     if (h != null)
                     {
                         TBCConnectionArgs tBCConnectionArgs = new TBCConnectionArgs(0, "ResultCode:Error");
@@ -581,7 +589,7 @@ namespace GarvaRix
                     paymentOrderIo.beneficiaryTaxCode = PaymentDataTable.Rows[i]["BeneficiaryInn"].ToString().Trim();
 
                     paymentOrderIo.amount = new MoneyIo();
-                    paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[i]["Amount"].ToString());
+                    if (!ParseAmount(PaymentDataTable, i, paymentOrderIo.amount)) return;
                     paymentOrderIo.amount.currency = "GEL";
                     paymentOrderIo.description = PaymentDataTable.Rows[i]["Nomination"].ToString().Trim();
                     paymentOrderIo.additionalDescription = PaymentDataTable.Rows[i]["AdditionalInformation"].ToString().Trim();
@@ -609,7 +617,7 @@ namespace GarvaRix
                     paymentOrderIo.beneficiaryTaxCode = PaymentDataTable.Rows[i]["BeneficiaryInn"].ToString().Trim();
 
                     paymentOrderIo.amount = new MoneyIo();
-                    paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[i]["Amount"].ToString());
+                    if (!ParseAmount(PaymentDataTable, i, paymentOrderIo.amount)) return;
                     paymentOrderIo.amount.currency = "GEL";
                     paymentOrderIo.description = PaymentDataTable.Rows[i]["Nomination"].ToString().Trim();
                     paymentOrderIo.additionalDescription = PaymentDataTable.Rows[i]["AdditionalInformation"].ToString().Trim();
@@ -834,7 +842,7 @@ namespace GarvaRix
 
         /// <summary>
         /// Adds one result row; Index is the source row index, ResultCode is "" for success, "1"
-        /// for a send failure and "2" for a bad document number.
+        /// for a send failure and "2" for a bad document number or amount.
         /// </summary>
         private void FillErrorDT(int Index, string ResultCode, string ResultDescription)
         {
@@ -850,6 +858,24 @@ namespace GarvaRix
             ErrorDT.Rows.Add(Index, ResultCode, ResultDescription);
         }
 
+
+        /// <summary>
+        /// Parses the row's Amount into money, or records error code "2" for the row and returns
+        /// false.
+        /// </summary>
+        private bool ParseAmount(DataTable PaymentDataTable, int index, MoneyIo money)
+        {
+            try
+            {
+                money.amount = Decimal.Parse(PaymentDataTable.Rows[index]["Amount"].ToString());
+                return true;
+            }
+            catch (Exception ex)
+            {
+                FillErrorDT(index, "2", "შეცდომა თანხაში (უნდა იყოს ციფრული) Error in amount (Must be numeric):" + PaymentDataTable.Rows[index]["Amount"].ToString() + " " + ex.Message);
+                return false;
+            }
+        }
 
         /// <summary>
         /// Uses reflection on the object's runtime type, so properties declared on the derived

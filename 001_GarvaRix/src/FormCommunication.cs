@@ -187,6 +187,8 @@ namespace GarvaRix
                         comboBoxPeriod.Visible = false;
 
                         dateTimePickerTo.Visible = false;
+
+                        MyBankUserRegistryKeyBankUser.Close();
                     }
                     else
                     {
@@ -427,7 +429,7 @@ namespace GarvaRix
 
         private void FormCommunication_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SavePeriod();
+            if (Ret > 0) SavePeriod();
         }
 
 

@@ -34,7 +34,8 @@ namespace GarvaRix
             AddExample(DataTableForStatement, DataTableForAccountBalance, DataTableForCurrencyRate);
 
             // The DataSet keeps its tables in the order they are added: balance first, then
-            // statement, then currency rates.
+            // statement, then currency rates. Tables from an earlier export are let go first.
+            DataSetForExport.Tables.Clear();
             DataSetForExport.Tables.Add(DataTableForAccountBalance);
             DataSetForExport.Tables.Add(DataTableForStatement);
             DataSetForExport.Tables.Add(DataTableForCurrencyRate);
@@ -48,7 +49,7 @@ namespace GarvaRix
 
         /// <summary>
         /// Prepares each table on its own terms: an empty table gets its fixed column set, and a
-        /// table that already has columns keeps them and only has its rows marked deleted. Existing
+        /// table that already has columns keeps them and only has its rows removed. Existing
         /// columns are not checked, so a reused table must already carry every name that AddExample
         /// writes to.
         /// </summary>
@@ -78,8 +79,7 @@ namespace GarvaRix
                 DataTableForStatement.Columns.Add("Rate", typeof(string));
             }
             else
-                foreach (System.Data.DataRow dr in DataTableForStatement.Rows)
-                    dr.Delete();
+                DataTableForStatement.Clear();
 
             // The balance table needs only a date and a balance, both held as strings.
             if (DataTableForAccountBalance.Columns.Count == 0)
@@ -89,8 +89,7 @@ namespace GarvaRix
 
             }
             else
-                foreach (System.Data.DataRow dr in DataTableForAccountBalance.Rows)
-                    dr.Delete();
+                DataTableForAccountBalance.Clear();
 
             // The currency-rate table holds one rate per date and currency code, all as strings.
             if (DataTableForCurrencyRate.Columns.Count == 0)
@@ -100,8 +99,7 @@ namespace GarvaRix
                 DataTableForCurrencyRate.Columns.Add("Rate", typeof(string));
             }
             else
-                foreach (System.Data.DataRow dr in DataTableForCurrencyRate.Rows)
-                    dr.Delete();
+                DataTableForCurrencyRate.Clear();
         }
 
         /// <summary>

@@ -37,7 +37,10 @@ namespace JalriZo
                 if (DataSetForImport != null)
                 {
                     // Rows and columns are both removed so that ReadXml builds the schema from
-                    // this file, instead of reusing columns left from an earlier read.
+                    // this file, instead of reusing columns left from an earlier read. Reset also
+                    // drops the relations and constraints of nested tables, which would make the
+                    // clearing throw; the loop then finds no tables left.
+                    DataSetForImport.Reset();
                     foreach (DataTable DT in DataSetForImport.Tables)
                     {
                         DT.Clear();
@@ -61,13 +64,21 @@ namespace JalriZo
             #endregion
 
             #region Check for PCB bank exist
+            // Bank and Command are read from the first row of the first table, so a file without
+            // them is refused here.
+            if (DataSetForImport.Tables.Count == 0 || DataSetForImport.Tables[0].Rows.Count == 0 ||
+                !DataSetForImport.Tables[0].Columns.Contains("Bank") || !DataSetForImport.Tables[0].Columns.Contains("Command"))
+            {
+                Errordescription = "File [DorvotroBank.xml] has no Bank and Command in its first row.";
+                return 0;
+            }
             // Only the first row of the first table is checked. The Bank value is upper-cased
             // before comparing, so its case does not matter.
             if (DataSetForImport.Tables[0].Rows[0]["Bank"].ToString().ToUpper() != "PCB")
             {
                 Errordescription = "ფაილი [DorvotroBank.xml] არ არის გაკნუთვნილი PCB ბანკისთვის!\n" +
                                     "File [DorvotroBank.xml] is not for PCB Bank! \n" +
-                                    " Contents is ["+ DataSetForImport.Tables[0].Rows[0][0].ToString().ToUpper() +"]";
+                                    " Contents is ["+ DataSetForImport.Tables[0].Rows[0]["Bank"].ToString().ToUpper() +"]";
                 return 0;
             } 
             #endregion

@@ -18,12 +18,12 @@ namespace GarvaRix.Tests
         private const string Account = "GE00TB0000000000000001";
 
         private static List<TBCConnectionArgs> Send(StubServer server, string password, string folder,
-                                                    string from = "2026-12-11", string to = "2026-12-31")
+                                                    string from = "2026-12-11", string to = "2026-12-31", Communation communation = null)
         {
             DataSet dataSet = new DataSet();
             new JalriZo.GetSourceXML().ReadData(Path.Combine(folder, "DorvotroBank.xml"), ref dataSet);
             List<TBCConnectionArgs> events = new List<TBCConnectionArgs>();
-            Communation communation = new Communation();
+            communation = communation ?? new Communation();
             communation.TBCConnectionEvent += (s, e) => events.Add(e);
             communation.SendAndReceave("demo", password, "1111", server.Url, dataSet, DateTime.Parse(from), DateTime.Parse(to), folder,
                                        new DataTable("Record"), new DataTable("Balance"), new DataTable("Rate"));
@@ -105,13 +105,16 @@ namespace GarvaRix.Tests
                     Source.Row("1", Account, "GE00BG0000000000000009", "10.00", "GEL", "T/C100321456"),
                     Source.Row("2", Account, "GE00TB0000000000000002", "20.00", "GEL"),
                     Source.Row("3", Account, "GE00BG0000000000000002", "30.00", "gel "),
-                    Source.Row("4", Account + "USD", "GE00BG0000000000000003", "40.00", "USD", "", "ACME / Main St 1"));
+                    Source.Row("4", Account + "USD", "GE00BG0000000000000003", "40.00", "USD", "", "ACME / Main St 1"),
+                    Source.Row("5", Account, "GE00BG0000000000000004", "50.00", "EUR", "", "ACME/Main St 1"));
                 List<TBCConnectionArgs> events = Send(server, "demo123", folder);
 
                 List<Newtonsoft.Json.Linq.JObject> stored = server.Stored();
                 Assert.Equal(new[] { "TreasuryTransferPaymentOrderIo", "TransferWithinBankPaymentOrderIo",
-                                     "TransferToOtherBankNationalCurrencyPaymentOrderIo", "TransferToOtherBankForeignCurrencyPaymentOrderIo" },
+                                     "TransferToOtherBankNationalCurrencyPaymentOrderIo", "TransferToOtherBankForeignCurrencyPaymentOrderIo",
+                                     "TransferToOtherBankForeignCurrencyPaymentOrderIo" },
                              stored.Select(o => (string)o["kind"]));
+                Assert.Equal(new[] { "ACME", "ACME" }, stored.Skip(3).Select(o => (string)o["beneficiaryName"]));
                 Assert.Equal(Account, (string)stored[3]["debitAccount"]);
                 Assert.Equal("USD", (string)stored[3]["currency"]);
                 Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
@@ -119,21 +122,35 @@ namespace GarvaRix.Tests
         }
 
         [Theory]
-        [InlineData("D/N1", "demo123", "2")]
-        [InlineData("5", "wrong", "1")]
-        public void RefusedPaymentReachesErrorDialog(string document, string password, string code)
+        [InlineData("PaymentForeign", "D/N1", "30.00", "demo123", "2")]
+        [InlineData("PaymentForeign", "5", "", "demo123", "2")]
+        [InlineData("PaymentGELBulk", "5", "", "demo123", "2")]
+        [InlineData("PaymentForeign", "5", "30.00", "wrong", "1")]
+        public void RefusedPaymentReachesErrorDialogAndSendsNothing(string command, string document, string amount, string password, string code)
         {
             using (StubServer server = new StubServer("bank_soap_stub.py"))
             {
-                string folder = Source.Write("PCB", "PaymentForeign", "",
-                    Source.Row(document, Account, "GE00BG0000000000000002", "30.00", "GEL"));
+                string folder = Source.Write("PCB", command, "",
+                    Source.Row("4", Account, "GE00BG0000000000000003", "40.00", "GEL"),
+                    Source.Row(document, Account, "GE00BG0000000000000002", amount, "GEL"));
+                Communation communation = new Communation();
                 List<TBCConnectionArgs> events = null;
-                List<Form> shown = Dialogs.Answer(() => events = Send(server, password, folder), f => f.Close());
+                List<string> codes = new List<string>();
+                Dialogs.Answer(() => events = Send(server, password, folder, communation: communation), f =>
+                {
+                    DataTable errors = (DataTable)f.Controls.OfType<DataGridView>().First(g => g.Name == "dataGridViewErrors").DataSource;
+                    codes.AddRange(errors.Rows.Cast<DataRow>().Select(r => r["ResultCode"].ToString()));
+                    f.Close();
+                });
 
-                DataTable errors = (DataTable)shown.OfType<FormError>().Single().Controls.OfType<DataGridView>()
-                                                   .First(g => g.Name == "dataGridViewErrors").DataSource;
-                Assert.Contains(errors.Rows.Cast<DataRow>(), r => r["ResultCode"].ToString() == code);
+                Assert.Contains(code, codes);
                 Assert.Equal("ResultCode:Error", events.Last().ErrorDesctription);
+                Assert.Empty(server.Stored());
+
+                // The same communicator then sends a good file without the earlier error.
+                string good = Source.Write("PCB", command, "", Source.Row("6", Account, "GE00BG0000000000000002", "30.00", "GEL"));
+                Dialogs.Answer(() => events = Send(server, "demo123", good, communation: communation), f => f.Close());
+                Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
             }
         }
 

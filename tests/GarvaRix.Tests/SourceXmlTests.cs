@@ -37,17 +37,32 @@ namespace GarvaRix.Tests
         }
 
         [Theory]
-        [InlineData("PCB", "statement", "Unrecognize command [STATEMENT]")]
-        [InlineData("TBC", "Statement", "is not for PCB Bank")]
-        [InlineData(null, "", "not found")]
-        [InlineData("", "", "Error in read")]
-        public void FailuresGiveZeroAndTheirText(string bank, string command, string text)
+        [InlineData("PCB", "statement", "Unrecognize command [STATEMENT]", null)]
+        [InlineData("TBC", "Statement", "is not for PCB Bank", null)]
+        [InlineData(null, "", "not found", null)]
+        [InlineData("", "", "Error in read", "<NewDataSet><CommandTable>")]
+        [InlineData("", "", "has no Bank and Command", "<NewDataSet><CommandTable><Command>Statement</Command></CommandTable></NewDataSet>")]
+        public void FailuresGiveZeroAndTheirText(string bank, string command, string text, string content)
         {
             string folder = bank == null ? StubServer.TempFolder() : Source.Write(bank, command, "");
-            if (bank == "") File.WriteAllText(Path.Combine(folder, "DorvotroBank.xml"), "<NewDataSet><CommandTable>");
+            if (content != null) File.WriteAllText(Path.Combine(folder, "DorvotroBank.xml"), content);
 
             Assert.Equal(0, Read(folder, out GetSourceXML reader, out _));
             Assert.Contains(text, reader.Errordescription);
+        }
+
+        [Fact]
+        public void SecondReadIntoTheSameDataSetAfterNestedTables()
+        {
+            string folder = StubServer.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "DorvotroBank.xml"),
+                "<NewDataSet><CommandTable><Bank>PCB</Bank><Command>Statement</Command><Sub><X>1</X></Sub></CommandTable></NewDataSet>");
+            GetSourceXML reader = new GetSourceXML();
+            DataSet dataSet = new DataSet();
+            Assert.Equal(1, reader.ReadData(Path.Combine(folder, "DorvotroBank.xml"), ref dataSet));
+
+            string plain = Source.Write("PCB", "PaymentGEL", "", Source.Row("1", "GE00TB0000000000000001", "GE00BG0000000000000002", "1.00", "GEL"));
+            Assert.Equal(3, reader.ReadData(Path.Combine(plain, "DorvotroBank.xml"), ref dataSet));
         }
 
         [Fact]
@@ -66,7 +81,10 @@ namespace GarvaRix.Tests
                 Assert.Equal("GEL", source.Tables["DataTable"].Rows[0]["Currency"]);
                 Assert.Equal("T/C100321456", source.Tables["DataTable"].Rows[1]["TreasuryCode"]);
 
-                Assert.True(new WriteResultXML().Export(new DataTable("Record"), new DataTable("Balance"), new DataTable("Rate")));
+                WriteResultXML writer = new WriteResultXML();
+                DataTable[] tables = { new DataTable("Record"), new DataTable("Balance"), new DataTable("Rate") };
+                Assert.True(writer.Export(tables[0], tables[1], tables[2]));
+                Assert.True(writer.Export(tables[0], tables[1], tables[2]));
                 DataSet result = new DataSet();
                 result.ReadXml("DorvotroBankResult.xml");
                 Assert.Equal(new[] { "Balance", "Record", "Rate" }, new[] { result.Tables[0].TableName, result.Tables[1].TableName, result.Tables[2].TableName });
