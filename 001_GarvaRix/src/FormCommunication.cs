@@ -238,7 +238,8 @@ namespace GarvaRix
             }
 
 
-            FormAlreadyActivated = true;
+            // Settings are saved only when a file was loaded, so an error screen keeps the stored ones.
+            FormAlreadyActivated = Ret > 0;
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -429,7 +430,7 @@ namespace GarvaRix
 
         private void FormCommunication_FormClosed(object sender, FormClosedEventArgs e)
         {
-            if (Ret > 0) SavePeriod();
+            SavePeriod();
         }
 
 
