@@ -28,7 +28,7 @@ namespace GarvaRix
 
         private GetSourceXML MyGetSourceXML;
 
-        private Communation MyCommunation;
+        private Communication MyCommunication;
 
 
         private bool FormAlreadyActivated;
@@ -110,7 +110,7 @@ namespace GarvaRix
 
             MyGetSourceXML = new GetSourceXML();
 
-            MyCommunation = new Communation();
+            MyCommunication = new Communication();
 
 
             FormAlreadyActivated = false;
@@ -133,7 +133,7 @@ namespace GarvaRix
 
             this.InitializeComponent();
 
-            MyCommunation.TBCConnectionEvent += TBCConnectionProgress;
+            MyCommunication.TBCConnectionEvent += TBCConnectionProgress;
         }
 
 
@@ -276,7 +276,7 @@ namespace GarvaRix
 
             Cursor.Current = Cursors.WaitCursor;
 
-            MyCommunation.SendAndReceave(textBoxUser.Text, textBoxPassword.Text, textBoxDGPass.Text, UrlStr,
+            MyCommunication.SendAndReceive(textBoxUser.Text, textBoxPassword.Text, textBoxDGPass.Text, UrlStr,
                                          DataSetForImport, DateTime.Parse(DateFrom), DateTime.Parse(DateTo), ResultFilePath, DataTableForStatement, DataTableForAccountBalance, DataTableForCurrencyRate);
 
 
@@ -401,7 +401,7 @@ namespace GarvaRix
                 case 1:
                     label1.Visible = false;
                     label2.Visible = true;
-                    label2.Text = e.ErrorDesctription;
+                    label2.Text = e.ErrorDescription;
 
                     buttonCancel.Visible = true;
                     break;

@@ -21,12 +21,12 @@ namespace GarvaRix
     public class TBCConnectionArgs : EventArgs
     {
         public int RetCode;
-        public string ErrorDesctription;
+        public string ErrorDescription;
 
         public TBCConnectionArgs(int code, string text)
         {
             RetCode = code;
-            ErrorDesctription = text;
+            ErrorDescription = text;
         }
     }
 

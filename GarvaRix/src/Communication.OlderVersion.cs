@@ -14,7 +14,7 @@ using Microsoft.VisualBasic;
 
 namespace GarvaRix
 {
-    public class Communation
+    public class Communication
     {
         PaymentService myPayment = new PaymentService();
         MovementService myMovementService = new MovementService();
@@ -23,13 +23,13 @@ namespace GarvaRix
 
         private DataSet DataSetForImport;
 
-        public event TBCConnectionEventHandler TBCConnectionEvent; //Step 4. concreate event 
-        protected virtual void OnTBCConnection(TBCConnectionArgs e)//Step 3. Event Invocator
+        public event TBCConnectionEventHandler TBCConnectionEvent;
+        protected virtual void OnTBCConnection(TBCConnectionArgs e)
         {
             TBCConnectionEvent(this, e);
         }
 
-        public void SendAndReceave(string User, string Password, string DGPass, string UrlStr, DataSet DataSetForImport_,
+        public void SendAndReceive(string User, string Password, string DGPass, string UrlStr, DataSet DataSetForImport_,
                                    DateTime DateFrom, DateTime DateTo, string ResultFilePath, DataTable DataTableForStatement, 
                                    DataTable DataTableForAccountBalance, DataTable DataTableForCurrencyRate)
         {
@@ -38,19 +38,19 @@ namespace GarvaRix
             {
                 case "PaymentForeign":
                     
-                    SetPaymentHeared(User, Password, DGPass, UrlStr);
+                    SetPaymentHeader(User, Password, DGPass, UrlStr);
                     Payment(DataSetForImport.Tables[1]);
                     break;
                 case "PaymentGEL":
-                    SetPaymentHeared(User, Password, DGPass, UrlStr);
+                    SetPaymentHeader(User, Password, DGPass, UrlStr);
                     Payment(DataSetForImport.Tables[1]);
                     break;
                 case "PaymentGELBulk":
-                    SetPaymentHeared(User, Password, DGPass, UrlStr);
-                    PayentGELBulk(DataSetForImport.Tables[1]);
+                    SetPaymentHeader(User, Password, DGPass, UrlStr);
+                    PaymentGELBulk(DataSetForImport.Tables[1]);
                     break;
                 case "Statement":
-                    SetMovementHeared(User, Password, DGPass, UrlStr);
+                    SetMovementHeader(User, Password, DGPass, UrlStr);
                     GetStatement(DataSetForImport.Tables[0].Rows[0]["StatementAccount"].ToString(), 
                                  DataSetForImport.Tables[0].Rows[0]["StatementCurrency"].ToString(), DateFrom, 
                                  DateTo, ResultFilePath, DataTableForStatement, DataTableForAccountBalance, DataTableForCurrencyRate);
@@ -61,12 +61,12 @@ namespace GarvaRix
                     if (TBCConnectionEvent != null)
                     {
                         TBCConnectionArgs e = new TBCConnectionArgs(1, "გაურკვეველი ბრძანება. \nError in command.\n" + DataSetForImport.Tables[0].Rows[0]["Command"].ToString());
-                        this.OnTBCConnection(e);//Step 6. invocation
+                        this.OnTBCConnection(e);
                     }
                     break;
             }
         }
-        private void SetPaymentHeared(string User, string Password, string DGPass, string UrlStr)
+        private void SetPaymentHeader(string User, string Password, string DGPass, string UrlStr)
         {
             myPayment.secHeader = new PaymentService.Security();
             myPayment.secHeader.UsernameToken = new PaymentService.UsernameToken();
@@ -75,7 +75,7 @@ namespace GarvaRix
             myPayment.secHeader.UsernameToken.Nonce = DGPass;
             myPayment.Url = UrlStr;
         }
-        private void SetMovementHeared(string User, string Password, string DGPass, string UrlStr)
+        private void SetMovementHeader(string User, string Password, string DGPass, string UrlStr)
         {
             myMovementService.secHeader = new MovementService.Security();
             myMovementService.secHeader.UsernameToken = new MovementService.UsernameToken();
@@ -402,7 +402,7 @@ namespace GarvaRix
         }
 
 
-        private void PayentGEL(DataTable PaymentDataTable)
+        private void PaymentGEL(DataTable PaymentDataTable)
         {
             //PayerAccountNumber CreditAccount
             //BeneficiaryAccountNumber DebitAccount
@@ -468,7 +468,7 @@ namespace GarvaRix
 
         }
 
-        private void PayentGELBulk(DataTable PaymentDataTable)
+        private void PaymentGELBulk(DataTable PaymentDataTable)
         {
             Int32 WithinBankCount = 0;
             Int32 NationalCurrencyBankCount = 0;
@@ -483,8 +483,8 @@ namespace GarvaRix
             }
 
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-            if (WithinBankCount > 0) DoBaulkTransferWithinBankPaymentOrderIo(PaymentDataTable, WithinBankCount);
-            if (NationalCurrencyBankCount > 0) DoBaulkTransferToOtherBankNationalCurrencyPaymentOrderIo(PaymentDataTable, NationalCurrencyBankCount);
+            if (WithinBankCount > 0) DoBulkTransferWithinBankPaymentOrderIo(PaymentDataTable, WithinBankCount);
+            if (NationalCurrencyBankCount > 0) DoBulkTransferToOtherBankNationalCurrencyPaymentOrderIo(PaymentDataTable, NationalCurrencyBankCount);
 
             for (int k = 0; k < ErrorDT.Rows.Count; k++)
             {
@@ -507,7 +507,7 @@ namespace GarvaRix
                 this.OnTBCConnection(e);
             }
         }
-        private void DoBaulkTransferWithinBankPaymentOrderIo(DataTable PaymentDataTable, Int32 WithinBankCount)
+        private void DoBulkTransferWithinBankPaymentOrderIo(DataTable PaymentDataTable, Int32 WithinBankCount)
         {
             TransferWithinBankPaymentOrderIo[] myTransferWithinBankPaymentOrderIo = new TransferWithinBankPaymentOrderIo[WithinBankCount];
 
@@ -583,7 +583,7 @@ namespace GarvaRix
 
             FillErrorDT(0, "", "გაგზავნილია Transfer succeeded");
         }
-        private void DoBaulkTransferToOtherBankNationalCurrencyPaymentOrderIo(DataTable PaymentDataTable, Int32 WithinBankCount)
+        private void DoBulkTransferToOtherBankNationalCurrencyPaymentOrderIo(DataTable PaymentDataTable, Int32 WithinBankCount)
         {
             TransferToOtherBankNationalCurrencyPaymentOrderIo[] myTransferToOtherBankNationalCurrencyPaymentOrderIo = new TransferToOtherBankNationalCurrencyPaymentOrderIo[WithinBankCount];
 

@@ -23,7 +23,7 @@ namespace GarvaRix
     /// through TBCConnectionEvent; every raise in this class is guarded by a check that h is not
     /// null.
     /// </summary>
-    public class Communation
+    public class Communication
     {
         /// <summary>
         /// Combined delegate of all TBCConnectionEvent subscribers, kept by the custom add and
@@ -65,7 +65,7 @@ namespace GarvaRix
         /// because a DataSet with an empty first table throws before any event is raised. DateFrom,
         /// DateTo, ResultFilePath and the three DataTables are used only by the Statement command.
         /// </summary>
-        public void SendAndReceave(string User, string Password, string DGPass, string UrlStr, DataSet DataSetForImport_, DateTime DateFrom, DateTime DateTo, string ResultFilePath, DataTable DataTableForStatement, DataTable DataTableForAccountBalance ,DataTable DataTableForCurrencyRate)
+        public void SendAndReceive(string User, string Password, string DGPass, string UrlStr, DataSet DataSetForImport_, DateTime DateFrom, DateTime DateTo, string ResultFilePath, DataTable DataTableForStatement, DataTable DataTableForAccountBalance ,DataTable DataTableForCurrencyRate)
         {
             // Kept in a field so the same DataSet is available to the rest of the instance after
             // dispatch.
@@ -78,19 +78,19 @@ namespace GarvaRix
                 // row, so the command does not fix the currency.
                 case "PaymentForeign":
                 case "PaymentGEL":
-                    SetPaymentHeared(User, Password, DGPass, UrlStr);
+                    SetPaymentHeader(User, Password, DGPass, UrlStr);
                     Payment(DataSetForImport.Tables[1]);
                     break;
                 // Bulk sending goes through a batch request instead of separate orders, and its
                 // orders are always treated as GEL.
                 case "PaymentGELBulk":
-                    SetPaymentHeared(User, Password, DGPass, UrlStr);
-                    PayentGELBulk(DataSetForImport.Tables[1]);
+                    SetPaymentHeader(User, Password, DGPass, UrlStr);
+                    PaymentGELBulk(DataSetForImport.Tables[1]);
                     break;
                 // The account and currency to query come from the same first-table row that
                 // carries the command, not from the method arguments.
                 case "Statement":
-                    SetMovementHeared(User, Password, DGPass, UrlStr);
+                    SetMovementHeader(User, Password, DGPass, UrlStr);
                     GetStatement(DataSetForImport.Tables[0].Rows[0]["StatementAccount"].ToString(),
                                   DataSetForImport.Tables[0].Rows[0]["StatementCurrency"].ToString(),
                                   DateFrom, DateTo, ResultFilePath, DataTableForStatement, DataTableForAccountBalance, DataTableForCurrencyRate);
@@ -117,7 +117,7 @@ namespace GarvaRix
         /// username token and the one-time code DGPass into its Nonce; it must run before any
         /// payment call.
         /// </summary>
-        private void SetPaymentHeared(string User, string Password, string DGPass, string UrlStr)
+        private void SetPaymentHeader(string User, string Password, string DGPass, string UrlStr)
         {
             myPayment.secHeader = new GarvaRix.PaymentService.Security();
             myPayment.secHeader.UsernameToken = new GarvaRix.PaymentService.UsernameToken();
@@ -130,7 +130,7 @@ namespace GarvaRix
         /// Same header setup for the movement proxy; GetStatement later swaps only the Nonce when
         /// the user enters a new code for the next page.
         /// </summary>
-        private void SetMovementHeared(string User, string Password, string DGPass, string UrlStr)
+        private void SetMovementHeader(string User, string Password, string DGPass, string UrlStr)
         {
             myMovementService.secHeader = new GarvaRix.MovementService.Security();
             myMovementService.secHeader.UsernameToken = new GarvaRix.MovementService.UsernameToken();
@@ -142,7 +142,7 @@ namespace GarvaRix
         #region Outcome
         /// <summary>
         /// Shared result table for all sends on this instance; its columns are created on the first
-        /// FillErrorDT call, and SendAndReceave clears its rows before each command.
+        /// FillErrorDT call, and SendAndReceive clears its rows before each command.
         /// </summary>
         DataTable ErrorDT = new DataTable();
         /// <summary>
@@ -157,12 +157,12 @@ namespace GarvaRix
             paymentOrders = new PaymentOrderIo[PaymentDataTable.Rows.Count];
             bool boolTreasuryTransfer;
             bool boolGel;
-            bool boolOwnAccoubt;
+            bool boolOwnAccount;
             for (int i = 0; i < PaymentDataTable.Rows.Count; i++)
             {
                 boolTreasuryTransfer = false;
                 boolGel = false;
-                boolOwnAccoubt = false;// false = other, true= own account
+                boolOwnAccount = false;// false = other, true= own account
                 // The checks decide the order type with a fixed precedence: a nonempty
                 // TreasuryCode wins, then a beneficiary account marked TB, then the currency. For
                 // example, a row with a treasury code and a TB beneficiary becomes a treasury
@@ -178,14 +178,14 @@ namespace GarvaRix
                 // number must be at least six characters long, or Substring throws
                 // ArgumentOutOfRangeException, which is not caught in this method.
                 if (PaymentDataTable.Rows[i]["BeneficiaryAccountNumber"].ToString().Trim().Substring(4, 2).ToUpper() == "TB")
-                    boolOwnAccoubt = true;
+                    boolOwnAccount = true;
 
                 if (boolTreasuryTransfer)
                 {
                     DoTreasuryTransferPaymentOrderIo(PaymentDataTable, i);
 
                 }
-                else if (boolOwnAccoubt)//Own account
+                else if (boolOwnAccount)//Own account
                 {
                     DoTransferWithinBankPaymentOrderIo(PaymentDataTable, i);
 
@@ -453,7 +453,7 @@ namespace GarvaRix
 
 
         //tanxis gadmoricxva
-        private void PayentGEL(DataTable PaymentDataTable)
+        private void PaymentGEL(DataTable PaymentDataTable)
         {
             // Builds own-account transfers with the credit side taken from PayerAccountNumber and
             // the debit side from BeneficiaryAccountNumber, sends them with
@@ -487,10 +487,10 @@ namespace GarvaRix
                 NullsToEmptyString(temp); //set empty string to null properties
                 paymentOrders[i] = temp;
             }
-            PaymentOrderResultIo[] remult;
+            PaymentOrderResultIo[] result;
             try
             {
-                remult = myPayment.ImportSinglePaymentOrders(paymentOrders);
+                result = myPayment.ImportSinglePaymentOrders(paymentOrders);
             }
             catch (Exception ex)
             {
@@ -511,13 +511,13 @@ namespace GarvaRix
 
 
         /// <summary>
-        /// Bulk path: DoBaulkTransferIo fills ErrorDT, then the same rule as Payment applies, where
+        /// Bulk path: DoBulkTransferIo fills ErrorDT, then the same rule as Payment applies, where
         /// any nonempty ResultCode shows FormError and reports "ResultCode:Error", and otherwise
         /// "ResultCode:OK" is reported.
         /// </summary>
-        private void PayentGELBulk(DataTable PaymentDataTable)
+        private void PaymentGELBulk(DataTable PaymentDataTable)
         {
-            DoBaulkTransferIo(PaymentDataTable);
+            DoBulkTransferIo(PaymentDataTable);
             //check ErrorDT
             for (int i = 0; i < ErrorDT.Rows.Count; i++)
                 if (ErrorDT.Rows[i]["ResultCode"].ToString() != "")
@@ -543,7 +543,7 @@ namespace GarvaRix
         /// Packs every row into one batch whose debit account is the first row's payer account in
         /// GEL; payer accounts on later rows are not read.
         /// </summary>
-        private void DoBaulkTransferIo(DataTable PaymentDataTable)
+        private void DoBulkTransferIo(DataTable PaymentDataTable)
         {
             ImportBatchPaymentOrderRequestIo importBatchPaymentOrderRequest = new ImportBatchPaymentOrderRequestIo();
             // Every batch gets the same fixed name.
@@ -703,7 +703,7 @@ namespace GarvaRix
                         TBCConnectionArgs tBCConnectionArgs = new TBCConnectionArgs(1, tmp);
                         this.OnTBCConnection(tBCConnectionArgs);
                     }
-                    // Page 0 uses the code passed to SendAndReceave; each later page needs a fresh
+                    // Page 0 uses the code passed to SendAndReceive; each later page needs a fresh
                     // one, and MaxIndex in the prompt is the totalCount from the previous
                     // response.
                     if (pageIndex != 0)
@@ -905,7 +905,7 @@ namespace GarvaRix
 
 
         /// <summary>
-        /// Set at each SendAndReceave call and read during dispatch.
+        /// Set at each SendAndReceive call and read during dispatch.
         /// </summary>
         private DataSet DataSetForImport;
 

@@ -1,5 +1,5 @@
 /*
- * The communicator's jobs through Communation.SendAndReceave, against stubs/bank_soap_stub.py:
+ * The communicator's jobs through Communication.SendAndReceive, against stubs/bank_soap_stub.py:
  * statement download, single and bulk payments, and the change-password dialog.
  */
 using System;
@@ -13,19 +13,19 @@ using Xunit;
 
 namespace GarvaRix.Tests
 {
-    public class CommunationTests
+    public class CommunicationTests
     {
         private const string Account = "GE00TB0000000000000001";
 
         private static List<TBCConnectionArgs> Send(StubServer server, string password, string folder,
-                                                    string from = "2026-12-11", string to = "2026-12-31", Communation communation = null)
+                                                    string from = "2026-12-11", string to = "2026-12-31", Communication communication = null)
         {
             DataSet dataSet = new DataSet();
             new JalriZo.GetSourceXML().ReadData(Path.Combine(folder, "DorvotroBank.xml"), ref dataSet);
             List<TBCConnectionArgs> events = new List<TBCConnectionArgs>();
-            communation = communation ?? new Communation();
-            communation.TBCConnectionEvent += (s, e) => events.Add(e);
-            communation.SendAndReceave("demo", password, "1111", server.Url, dataSet, DateTime.Parse(from), DateTime.Parse(to), folder,
+            communication = communication ?? new Communication();
+            communication.TBCConnectionEvent += (s, e) => events.Add(e);
+            communication.SendAndReceive("demo", password, "1111", server.Url, dataSet, DateTime.Parse(from), DateTime.Parse(to), folder,
                                        new DataTable("Record"), new DataTable("Balance"), new DataTable("Rate"));
             return events;
         }
@@ -61,7 +61,7 @@ namespace GarvaRix.Tests
 
                 Assert.Single(shown.OfType<FormDGPass>());
                 Assert.Equal(new[] { "102", "103", "101" }, Documents(folder));
-                Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
+                Assert.Equal("ResultCode:OK", events.Last().ErrorDescription);
                 Assert.Equal(0, events.Last().RetCode);
             }
         }
@@ -77,7 +77,7 @@ namespace GarvaRix.Tests
                 Dialogs.Answer(() => events = Send(server, "demo123", folder), f => Close(f, DialogResult.Cancel));
 
                 Assert.Equal(new[] { "101", "102" }, Documents(folder));
-                Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
+                Assert.Equal("ResultCode:OK", events.Last().ErrorDescription);
             }
         }
 
@@ -91,7 +91,7 @@ namespace GarvaRix.Tests
                 List<TBCConnectionArgs> events = Send(server, "wrong", folder);
 
                 Assert.Equal(1, events.Last().RetCode);
-                Assert.Contains("Authentication failed", events.Last().ErrorDesctription);
+                Assert.Contains("Authentication failed", events.Last().ErrorDescription);
                 Assert.False(File.Exists(Path.Combine(folder, "DorvotroBankResult.xml")));
             }
         }
@@ -117,7 +117,7 @@ namespace GarvaRix.Tests
                 Assert.Equal(new[] { "ACME", "ACME" }, stored.Skip(3).Select(o => (string)o["beneficiaryName"]));
                 Assert.Equal(Account, (string)stored[3]["debitAccount"]);
                 Assert.Equal("USD", (string)stored[3]["currency"]);
-                Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
+                Assert.Equal("ResultCode:OK", events.Last().ErrorDescription);
             }
         }
 
@@ -133,10 +133,10 @@ namespace GarvaRix.Tests
                 string folder = Source.Write("PCB", command, "",
                     Source.Row("4", Account, "GE00BG0000000000000003", "40.00", "GEL"),
                     Source.Row(document, Account, "GE00BG0000000000000002", amount, "GEL"));
-                Communation communation = new Communation();
+                Communication communication = new Communication();
                 List<TBCConnectionArgs> events = null;
                 List<string> codes = new List<string>();
-                Dialogs.Answer(() => events = Send(server, password, folder, communation: communation), f =>
+                Dialogs.Answer(() => events = Send(server, password, folder, communication: communication), f =>
                 {
                     DataTable errors = (DataTable)f.Controls.OfType<DataGridView>().First(g => g.Name == "dataGridViewErrors").DataSource;
                     codes.AddRange(errors.Rows.Cast<DataRow>().Select(r => r["ResultCode"].ToString()));
@@ -144,13 +144,13 @@ namespace GarvaRix.Tests
                 });
 
                 Assert.Contains(code, codes);
-                Assert.Equal("ResultCode:Error", events.Last().ErrorDesctription);
+                Assert.Equal("ResultCode:Error", events.Last().ErrorDescription);
                 Assert.Empty(server.Stored());
 
                 // The same communicator then sends a good file without the earlier error.
                 string good = Source.Write("PCB", command, "", Source.Row("6", Account, "GE00BG0000000000000002", "30.00", "GEL"));
-                Dialogs.Answer(() => events = Send(server, "demo123", good, communation: communation), f => f.Close());
-                Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
+                Dialogs.Answer(() => events = Send(server, "demo123", good, communication: communication), f => f.Close());
+                Assert.Equal("ResultCode:OK", events.Last().ErrorDescription);
             }
         }
 
@@ -171,7 +171,7 @@ namespace GarvaRix.Tests
                 Assert.Equal(new[] { Account, Account }, batch["orders"].Select(o => (string)o["debitAccount"]));
                 Assert.Equal(new[] { "TransferWithinBankPaymentOrderIo", "TransferToOtherBankNationalCurrencyPaymentOrderIo" },
                              batch["orders"].Select(o => (string)o["kind"]));
-                Assert.Equal("ResultCode:OK", events.Last().ErrorDesctription);
+                Assert.Equal("ResultCode:OK", events.Last().ErrorDescription);
             }
         }
 
@@ -183,7 +183,7 @@ namespace GarvaRix.Tests
                 List<TBCConnectionArgs> events = Send(server, "demo123", Source.Write("PCB", "Balance", Account));
 
                 Assert.Equal(1, events.Single().RetCode);
-                Assert.EndsWith("Balance", events.Single().ErrorDesctription);
+                Assert.EndsWith("Balance", events.Single().ErrorDescription);
             }
         }
 
@@ -207,7 +207,7 @@ namespace GarvaRix.Tests
                 Settings("700", "True");
                 string folder = Source.Write("PCB", "Statement", Account);
                 Assert.Equal(1, Send(server, "demo123", folder).Last().RetCode);
-                Assert.Equal("ResultCode:OK", Send(server, "secret9", folder).Last().ErrorDesctription);
+                Assert.Equal("ResultCode:OK", Send(server, "secret9", folder).Last().ErrorDescription);
             }
         }
     }
