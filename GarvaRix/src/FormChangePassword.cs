@@ -18,11 +18,11 @@ namespace GarvaRix
 
         private string UrlStr;
 
-        private Label label1;
+        private Label labelNewPassword;
 
         private TextBox textBoxNewPassword;
 
-        private Label label2;
+        private Label labelRepeatPassword;
 
         private TextBox textBoxRepeatPassword;
 
@@ -72,23 +72,23 @@ namespace GarvaRix
 
         private void InitializeComponent()
         {
-            this.label1 = new Label();
+            this.labelNewPassword = new Label();
             this.textBoxNewPassword = new TextBox();
-            this.label2 = new Label();
+            this.labelRepeatPassword = new Label();
             this.textBoxRepeatPassword = new TextBox();
             this.buttonOK = new Button();
             this.labelResult = new Label();
             this.SuspendLayout();
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(12, 15);
-            this.label1.Text = "ახალი პაროლი / New password";
+            this.labelNewPassword.AutoSize = true;
+            this.labelNewPassword.Location = new Point(12, 15);
+            this.labelNewPassword.Text = "ახალი პაროლი / New password";
             this.textBoxNewPassword.Location = new Point(220, 12);
             this.textBoxNewPassword.Size = new Size(124, 20);
             this.textBoxNewPassword.Name = "textBoxNewPassword";
             this.textBoxNewPassword.PasswordChar = '*';
-            this.label2.AutoSize = true;
-            this.label2.Location = new Point(12, 41);
-            this.label2.Text = "გაიმეორეთ / Repeat password";
+            this.labelRepeatPassword.AutoSize = true;
+            this.labelRepeatPassword.Location = new Point(12, 41);
+            this.labelRepeatPassword.Text = "გაიმეორეთ / Repeat password";
             this.textBoxRepeatPassword.Location = new Point(220, 38);
             this.textBoxRepeatPassword.Size = new Size(124, 20);
             this.textBoxRepeatPassword.Name = "textBoxRepeatPassword";
@@ -104,9 +104,9 @@ namespace GarvaRix
             this.labelResult.ForeColor = Color.FromArgb(192, 0, 0);
             this.AcceptButton = this.buttonOK;
             this.ClientSize = new Size(356, 150);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelNewPassword);
             this.Controls.Add(this.textBoxNewPassword);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.labelRepeatPassword);
             this.Controls.Add(this.textBoxRepeatPassword);
             this.Controls.Add(this.buttonOK);
             this.Controls.Add(this.labelResult);

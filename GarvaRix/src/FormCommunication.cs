@@ -51,23 +51,23 @@ namespace GarvaRix
 
         private PictureBox pictureBox1;
 
-        private Label label1;
+        private Label labelWait;
 
-        private Label label2;
+        private Label labelMessage;
 
         private Button buttonOK;
 
-        private Timer timer1;
+        private Timer timerWait;
 
-        private Label label3;
+        private Label labelUser;
 
         private TextBox textBoxUser;
 
-        private Label label4;
+        private Label labelPassword;
 
         private TextBox textBoxPassword;
 
-        private Label label5;
+        private Label labelDGPass;
 
         private TextBox textBoxDGPass;
 
@@ -87,11 +87,11 @@ namespace GarvaRix
 
         private Label labelCommand;
 
-        private Button button1;
+        private Button buttonChangePassword;
 
         private ToolTip toolTip1;
 
-        private CheckBox checkBox1;
+        private CheckBox checkBoxSaveUser;
 
         public FormCommunication(string[] args_)
         {
@@ -152,9 +152,9 @@ namespace GarvaRix
 
             textBoxDGPass.Text = "";
 
-            label1.Visible = false;
+            labelWait.Visible = false;
 
-            label2.Visible = false;
+            labelMessage.Visible = false;
 
 
             if (args.Length == 2)
@@ -168,8 +168,8 @@ namespace GarvaRix
                 {
                     RegistryKey MyBankUserRegistryKeyBankUser = Registry.CurrentUser.CreateSubKey(@"Software\GarvaRix");
 
-                    checkBox1.Checked = bool.Parse(MyBankUserRegistryKeyBankUser.GetValue("SaveUser", "False").ToString());
-                    if (checkBox1.Checked == true) textBoxUser.Text = MyBankUserRegistryKeyBankUser.GetValue("SavedUser", "").ToString();
+                    checkBoxSaveUser.Checked = bool.Parse(MyBankUserRegistryKeyBankUser.GetValue("SaveUser", "False").ToString());
+                    if (checkBoxSaveUser.Checked == true) textBoxUser.Text = MyBankUserRegistryKeyBankUser.GetValue("SavedUser", "").ToString();
 
                     labelCommand.Text = DataSetForImport.Tables[0].Rows[0]["Command"].ToString() + " " + DataSetForImport.Tables[0].Rows[0]["StatementAccount"].ToString();
 
@@ -219,10 +219,10 @@ namespace GarvaRix
 
                     buttonCancel.Visible = false;
 
-                    label1.Visible = false;
+                    labelWait.Visible = false;
 
-                    label2.Visible = true;
-                    label2.Text = MyGetSourceXML.Errordescription;
+                    labelMessage.Visible = true;
+                    labelMessage.Text = MyGetSourceXML.Errordescription;
                 }
             }
             else
@@ -231,10 +231,10 @@ namespace GarvaRix
 
                 buttonCancel.Visible = false;
 
-                label1.Visible = false;
+                labelWait.Visible = false;
 
-                label2.Visible = true;
-                label2.Text = "მცდარია პროგრამის გამოძახების პარამეტრი! "+"\n"+"Invalid program command prompt!";
+                labelMessage.Visible = true;
+                labelMessage.Text = "მცდარია პროგრამის გამოძახების პარამეტრი! "+"\n"+"Invalid program command prompt!";
             }
 
 
@@ -242,34 +242,34 @@ namespace GarvaRix
             FormAlreadyActivated = Ret > 0;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonOK_Click(object sender, EventArgs e)
         {
             if (Ret == 1)
             {
-                label2.Text = "";
+                labelMessage.Text = "";
 
                 if (DateTime.Parse(DateFrom) > DateTime.Parse(DateTo))
                 {
-                    label2.Visible = true;
-                    label2.Text = "შეცდომა პერიოდში!" + "\r\n" + "Invalid period!";
+                    labelMessage.Visible = true;
+                    labelMessage.Text = "შეცდომა პერიოდში!" + "\r\n" + "Invalid period!";
 
                     return;
                 }
                 else
                 {
-                    label2.Visible = false;
+                    labelMessage.Visible = false;
                 }
             }
 
 
 
-            timer1.Start();
+            timerWait.Start();
 
 
-            label1.Visible = true;
+            labelWait.Visible = true;
 
-            label2.Visible = false;
-            label2.Text = "";
+            labelMessage.Visible = false;
+            labelMessage.Text = "";
 
             buttonOK.Enabled = false;
 
@@ -282,26 +282,26 @@ namespace GarvaRix
 
             buttonOK.Enabled = true;
 
-            timer1.Stop();
+            timerWait.Stop();
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timerWait_Tick(object sender, EventArgs e)
         {
-            if (label1.Text == "მოითმინეთ ...\r\nWait ...")
+            if (labelWait.Text == "მოითმინეთ ...\r\nWait ...")
             {
-                label1.Text = "მოითმინეთ .\r\nWait .";
+                labelWait.Text = "მოითმინეთ .\r\nWait .";
             }
-            else if (label1.Text == "მოითმინეთ .\r\nWait .")
+            else if (labelWait.Text == "მოითმინეთ .\r\nWait .")
             {
-                label1.Text = "მოითმინეთ ..\r\nWait ..";
+                labelWait.Text = "მოითმინეთ ..\r\nWait ..";
             }
-            else if (label1.Text == "მოითმინეთ ..\r\nWait ..")
+            else if (labelWait.Text == "მოითმინეთ ..\r\nWait ..")
             {
-                label1.Text = "მოითმინეთ ...\r\nWait ...";
+                labelWait.Text = "მოითმინეთ ...\r\nWait ...";
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonCancel_Click(object sender, EventArgs e)
         {
             Close();
         }
@@ -333,7 +333,7 @@ namespace GarvaRix
             MyBankUserRegistryKeyBankUser.SetValue("DateTo", DateTo);
 
 
-            MyBankUserRegistryKeyBankUser.SetValue("SaveUser", checkBox1.Checked.ToString());
+            MyBankUserRegistryKeyBankUser.SetValue("SaveUser", checkBoxSaveUser.Checked.ToString());
             MyBankUserRegistryKeyBankUser.SetValue("SavedUser", textBoxUser.Text);
 
 
@@ -399,9 +399,9 @@ namespace GarvaRix
                     Close();
                     break;
                 case 1:
-                    label1.Visible = false;
-                    label2.Visible = true;
-                    label2.Text = e.ErrorDescription;
+                    labelWait.Visible = false;
+                    labelMessage.Visible = true;
+                    labelMessage.Text = e.ErrorDescription;
 
                     buttonCancel.Visible = true;
                     break;
@@ -416,14 +416,14 @@ namespace GarvaRix
             SavePeriod();
         }
 
-        private void button1_Click_1(object sender, EventArgs e)
+        private void buttonChangePassword_Click(object sender, EventArgs e)
         {
             FormChangePassword MyFormChangePassword = new FormChangePassword(textBoxUser.Text, textBoxPassword.Text,
                                                                              textBoxDGPass.Text, UrlStr);
             MyFormChangePassword.ShowDialog();
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void checkBoxSaveUser_CheckedChanged(object sender, EventArgs e)
         {
             SavePeriod();
         }
@@ -447,15 +447,15 @@ namespace GarvaRix
         {
             this.components = new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(FormCommunication));
-            this.label1 = new Label();
-            this.label2 = new Label();
+            this.labelWait = new Label();
+            this.labelMessage = new Label();
             this.buttonOK = new Button();
-            this.timer1 = new Timer(this.components);
-            this.label3 = new Label();
+            this.timerWait = new Timer(this.components);
+            this.labelUser = new Label();
             this.textBoxUser = new TextBox();
-            this.label4 = new Label();
+            this.labelPassword = new Label();
             this.textBoxPassword = new TextBox();
-            this.label5 = new Label();
+            this.labelDGPass = new Label();
             this.textBoxDGPass = new TextBox();
             this.buttonCancel = new Button();
             this.comboBoxPeriod = new ComboBox();
@@ -466,32 +466,32 @@ namespace GarvaRix
             this.labelDateFrom = new Label();
             this.labelCommand = new Label();
             this.toolTip1 = new ToolTip(this.components);
-            this.checkBox1 = new CheckBox();
-            this.button1 = new Button();
+            this.checkBoxSaveUser = new CheckBox();
+            this.buttonChangePassword = new Button();
             this.pictureBox1 = new PictureBox();
             ((ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.SuspendLayout();
             //
-            // label1
+            // labelWait
             //
-            this.label1.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
-            this.label1.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new Point(10, 175);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(109, 39);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "მოითმინეთ ...\r\nWait ...";
+            this.labelWait.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.labelWait.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.labelWait.Location = new Point(10, 175);
+            this.labelWait.Name = "labelWait";
+            this.labelWait.Size = new Size(109, 39);
+            this.labelWait.TabIndex = 2;
+            this.labelWait.Text = "მოითმინეთ ...\r\nWait ...";
             //
-            // label2
+            // labelMessage
             //
-            this.label2.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
-            this.label2.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            this.label2.ForeColor = Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
-            this.label2.Location = new Point(12, 174);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(262, 44);
-            this.label2.TabIndex = 3;
-            this.label2.Visible = false;
+            this.labelMessage.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.labelMessage.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.labelMessage.ForeColor = Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+            this.labelMessage.Location = new Point(12, 174);
+            this.labelMessage.Name = "labelMessage";
+            this.labelMessage.Size = new Size(262, 44);
+            this.labelMessage.TabIndex = 3;
+            this.labelMessage.Visible = false;
             //
             // buttonOK
             //
@@ -502,22 +502,22 @@ namespace GarvaRix
             this.buttonOK.TabIndex = 8;
             this.buttonOK.Text = "&OK";
             this.buttonOK.UseVisualStyleBackColor = true;
-            this.buttonOK.Click += new EventHandler(this.button1_Click);
+            this.buttonOK.Click += new EventHandler(this.buttonOK_Click);
             //
-            // timer1
+            // timerWait
             //
-            this.timer1.Interval = 500;
-            this.timer1.Tick += new EventHandler(this.timer1_Tick);
+            this.timerWait.Interval = 500;
+            this.timerWait.Tick += new EventHandler(this.timerWait_Tick);
             //
-            // label3
+            // labelUser
             //
-            this.label3.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.label3.AutoSize = true;
-            this.label3.Location = new Point(110, 31);
-            this.label3.Name = "label3";
-            this.label3.Size = new Size(106, 13);
-            this.label3.TabIndex = 5;
-            this.label3.Text = "მომხმარებელი / User";
+            this.labelUser.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.labelUser.AutoSize = true;
+            this.labelUser.Location = new Point(110, 31);
+            this.labelUser.Name = "labelUser";
+            this.labelUser.Size = new Size(106, 13);
+            this.labelUser.TabIndex = 5;
+            this.labelUser.Text = "მომხმარებელი / User";
             //
             // textBoxUser
             //
@@ -529,15 +529,15 @@ namespace GarvaRix
             this.textBoxUser.TabIndex = 0;
             this.textBoxUser.Text = "U0000000";
             //
-            // label4
+            // labelPassword
             //
-            this.label4.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.label4.AutoSize = true;
-            this.label4.Location = new Point(115, 54);
-            this.label4.Name = "label4";
-            this.label4.Size = new Size(101, 13);
-            this.label4.TabIndex = 7;
-            this.label4.Text = "პაროლი / Password";
+            this.labelPassword.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.labelPassword.AutoSize = true;
+            this.labelPassword.Location = new Point(115, 54);
+            this.labelPassword.Name = "labelPassword";
+            this.labelPassword.Size = new Size(101, 13);
+            this.labelPassword.TabIndex = 7;
+            this.labelPassword.Text = "პაროლი / Password";
             //
             // textBoxPassword
             //
@@ -550,15 +550,15 @@ namespace GarvaRix
             this.textBoxPassword.TabIndex = 2;
             this.textBoxPassword.Text = "<password>";
             //
-            // label5
+            // labelDGPass
             //
-            this.label5.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.label5.AutoSize = true;
-            this.label5.Location = new Point(112, 77);
-            this.label5.Name = "label5";
-            this.label5.Size = new Size(104, 13);
-            this.label5.TabIndex = 9;
-            this.label5.Text = "დიჯიპასი / DG Pass";
+            this.labelDGPass.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.labelDGPass.AutoSize = true;
+            this.labelDGPass.Location = new Point(112, 77);
+            this.labelDGPass.Name = "labelDGPass";
+            this.labelDGPass.Size = new Size(104, 13);
+            this.labelDGPass.TabIndex = 9;
+            this.labelDGPass.Text = "დიჯიპასი / DG Pass";
             //
             // textBoxDGPass
             //
@@ -579,7 +579,7 @@ namespace GarvaRix
             this.buttonCancel.TabIndex = 9;
             this.buttonCancel.Text = "&Cancel";
             this.buttonCancel.UseVisualStyleBackColor = true;
-            this.buttonCancel.Click += new EventHandler(this.button2_Click);
+            this.buttonCancel.Click += new EventHandler(this.buttonCancel_Click);
             //
             // comboBoxPeriod
             //
@@ -672,29 +672,29 @@ namespace GarvaRix
             this.labelCommand.TabIndex = 16;
             this.labelCommand.TextAlign = ContentAlignment.MiddleCenter;
             //
-            // checkBox1
+            // checkBoxSaveUser
             //
-            this.checkBox1.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new Point(337, 29);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new Size(15, 14);
-            this.checkBox1.TabIndex = 1;
-            this.toolTip1.SetToolTip(this.checkBox1, "შევინახო მომხმარებელი / Save user");
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+            this.checkBoxSaveUser.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.checkBoxSaveUser.AutoSize = true;
+            this.checkBoxSaveUser.Location = new Point(337, 29);
+            this.checkBoxSaveUser.Name = "checkBoxSaveUser";
+            this.checkBoxSaveUser.Size = new Size(15, 14);
+            this.checkBoxSaveUser.TabIndex = 1;
+            this.toolTip1.SetToolTip(this.checkBoxSaveUser, "შევინახო მომხმარებელი / Save user");
+            this.checkBoxSaveUser.UseVisualStyleBackColor = true;
+            this.checkBoxSaveUser.CheckedChanged += new EventHandler(this.checkBoxSaveUser_CheckedChanged);
             //
-            // button1
+            // buttonChangePassword
             //
-            this.button1.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.button1.Image = Resources.change_password_iconTBC;
-            this.button1.Location = new Point(331, 50);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(27, 23);
-            this.button1.TabIndex = 3;
-            this.toolTip1.SetToolTip(this.button1, "შევცვალოთ პაროლი / Change password");
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(this.button1_Click_1);
+            this.buttonChangePassword.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.buttonChangePassword.Image = Resources.change_password_iconTBC;
+            this.buttonChangePassword.Location = new Point(331, 50);
+            this.buttonChangePassword.Name = "buttonChangePassword";
+            this.buttonChangePassword.Size = new Size(27, 23);
+            this.buttonChangePassword.TabIndex = 3;
+            this.toolTip1.SetToolTip(this.buttonChangePassword, "შევცვალოთ პაროლი / Change password");
+            this.buttonChangePassword.UseVisualStyleBackColor = true;
+            this.buttonChangePassword.Click += new EventHandler(this.buttonChangePassword_Click);
             //
             // pictureBox1
             //
@@ -713,8 +713,8 @@ namespace GarvaRix
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(367, 223);
-            this.Controls.Add(this.checkBox1);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.checkBoxSaveUser);
+            this.Controls.Add(this.buttonChangePassword);
             this.Controls.Add(this.labelCommand);
             this.Controls.Add(this.comboBoxPeriod);
             this.Controls.Add(this.labelPeriod);
@@ -724,15 +724,15 @@ namespace GarvaRix
             this.Controls.Add(this.labelDateFrom);
             this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.textBoxDGPass);
-            this.Controls.Add(this.label5);
+            this.Controls.Add(this.labelDGPass);
             this.Controls.Add(this.textBoxPassword);
-            this.Controls.Add(this.label4);
+            this.Controls.Add(this.labelPassword);
             this.Controls.Add(this.textBoxUser);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.labelUser);
             this.Controls.Add(this.buttonOK);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelWait);
             this.Controls.Add(this.pictureBox1);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.labelMessage);
             this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MaximumSize = new Size(812, 502);
