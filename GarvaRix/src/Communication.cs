@@ -200,7 +200,6 @@ namespace GarvaRix
                 }
             }
             int InputError = ErrorDT.Rows.Count;
-            PaymentOrderResultIo[] result;
             try
             {
                 // Sets TLS 1.2 on the process-wide ServicePointManager just before the call, so it
@@ -211,7 +210,7 @@ namespace GarvaRix
                 // sent while a builder has recorded an error, since its row's slot is then empty.
                 if (InputError == 0)
                 {
-                    result = myPayment.ImportSinglePaymentOrders(paymentOrders);
+                    myPayment.ImportSinglePaymentOrders(paymentOrders);
                     FillErrorDT(InputError, "", "გაგზავნილია Transfer succeeded");
                 }
             }
@@ -462,21 +461,21 @@ namespace GarvaRix
             TransferToOwnAccountPaymentOrderIo[] paymentOrders = new TransferToOwnAccountPaymentOrderIo[PaymentDataTable.Rows.Count];
             for (int i = 0; i < PaymentDataTable.Rows.Count; i++)
             {
-                TransferToOwnAccountPaymentOrderIo temp = new TransferToOwnAccountPaymentOrderIo();
-                temp.creditAccount = new AccountIdentificationIo();
-                temp.creditAccount.accountNumber = PaymentDataTable.Rows[i]["PayerAccountNumber"].ToString().Trim();
-                temp.creditAccount.accountCurrencyCode = PaymentDataTable.Rows[i]["Currency"].ToString().Trim(); ;
+                TransferToOwnAccountPaymentOrderIo paymentOrderIo = new TransferToOwnAccountPaymentOrderIo();
+                paymentOrderIo.creditAccount = new AccountIdentificationIo();
+                paymentOrderIo.creditAccount.accountNumber = PaymentDataTable.Rows[i]["PayerAccountNumber"].ToString().Trim();
+                paymentOrderIo.creditAccount.accountCurrencyCode = PaymentDataTable.Rows[i]["Currency"].ToString().Trim();
                 // A bad document number here throws straight out of the method, since this builder
                 // has no try block around the parse.
-                temp.documentNumber = System.Int32.Parse(PaymentDataTable.Rows[i]["DocumentNumber"].ToString().Trim());
-                temp.debitAccount = new AccountIdentificationIo();
-                temp.debitAccount.accountNumber = PaymentDataTable.Rows[i]["BeneficiaryAccountNumber"].ToString().Trim();
-                temp.debitAccount.accountCurrencyCode = PaymentDataTable.Rows[i]["Currency"].ToString().Trim();
-                temp.amount = new MoneyIo();
-                temp.amount.amount = System.Decimal.Parse(PaymentDataTable.Rows[i]["Amount"].ToString());
-                temp.amount.currency = PaymentDataTable.Rows[i]["Currency"].ToString().Trim();
-                temp.description = PaymentDataTable.Rows[i]["Nomination"].ToString().Trim();
-                temp.additionalDescription = PaymentDataTable.Rows[i]["AdditionalInformation"].ToString().Trim();
+                paymentOrderIo.documentNumber = Int32.Parse(PaymentDataTable.Rows[i]["DocumentNumber"].ToString().Trim());
+                paymentOrderIo.debitAccount = new AccountIdentificationIo();
+                paymentOrderIo.debitAccount.accountNumber = PaymentDataTable.Rows[i]["BeneficiaryAccountNumber"].ToString().Trim();
+                paymentOrderIo.debitAccount.accountCurrencyCode = PaymentDataTable.Rows[i]["Currency"].ToString().Trim();
+                paymentOrderIo.amount = new MoneyIo();
+                paymentOrderIo.amount.amount = Decimal.Parse(PaymentDataTable.Rows[i]["Amount"].ToString());
+                paymentOrderIo.amount.currency = PaymentDataTable.Rows[i]["Currency"].ToString().Trim();
+                paymentOrderIo.description = PaymentDataTable.Rows[i]["Nomination"].ToString().Trim();
+                paymentOrderIo.additionalDescription = PaymentDataTable.Rows[i]["AdditionalInformation"].ToString().Trim();
 
                 if (PaymentDataTable.Rows[i]["PayerInn"].ToString().Trim() == "")
                 {
@@ -484,13 +483,12 @@ namespace GarvaRix
                 else
                 {
                 }
-                NullsToEmptyString(temp); //set empty string to null properties
-                paymentOrders[i] = temp;
+                NullsToEmptyString(paymentOrderIo); //set empty string to null properties
+                paymentOrders[i] = paymentOrderIo;
             }
-            PaymentOrderResultIo[] result;
             try
             {
-                result = myPayment.ImportSinglePaymentOrders(paymentOrders);
+                myPayment.ImportSinglePaymentOrders(paymentOrders);
             }
             catch (Exception ex)
             {
@@ -555,8 +553,7 @@ namespace GarvaRix
             if (PaymentDataTable.Rows.Count > 0) importBatchPaymentOrderRequest.debitAccountIdentification.accountNumber = PaymentDataTable.Rows[0]["PayerAccountNumber"].ToString().Trim();
             importBatchPaymentOrderRequest.debitAccountIdentification.accountCurrencyCode = "GEL";
 
-            PaymentOrderIo[] paymentOrder = null;
-            paymentOrder = new PaymentOrderIo[PaymentDataTable.Rows.Count];
+            PaymentOrderIo[] paymentOrder = new PaymentOrderIo[PaymentDataTable.Rows.Count];
             // cnt advances once in each branch, so it always equals i and the array is filled in
             // row order with no gaps.
             int cnt = 0;
@@ -634,7 +631,7 @@ namespace GarvaRix
                 // The response is not read; reaching the next statement without an exception is
                 // what counts as success.
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-                ImportBatchPaymentOrderResponseIo response = myPayment.ImportBatchPaymentOrder(importBatchPaymentOrderRequest);
+                myPayment.ImportBatchPaymentOrder(importBatchPaymentOrderRequest);
             }
             catch (Exception ex)
             {

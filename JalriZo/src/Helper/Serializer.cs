@@ -19,8 +19,7 @@ namespace JalriZo.Helper
 
             using (TextReader reader = new StringReader(data))
             {
-                T result = (T)serializer.Deserialize(reader);
-                return result;
+                return (T)serializer.Deserialize(reader);
             }
         }
 

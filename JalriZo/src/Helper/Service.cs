@@ -46,7 +46,7 @@ namespace JalriZo.Helper
                 if (obj != null)
                 {
                     string json = JsonConvert.SerializeObject(obj);
-                    byte[] buffer = System.Text.Encoding.UTF8.GetBytes(json);
+                    byte[] buffer = Encoding.UTF8.GetBytes(json);
                     content = new ByteArrayContent(buffer);
                     content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 }
@@ -61,8 +61,7 @@ namespace JalriZo.Helper
                 if (response.IsSuccessStatusCode)
                 {
                     string responseJson = response.Content.ReadAsStringAsync().Result;
-                    T result = JsonConvert.DeserializeObject<T>(responseJson);
-                    return result;
+                    return JsonConvert.DeserializeObject<T>(responseJson);
                 }
                 else
                     throw new Exception(response.ReasonPhrase);
@@ -90,7 +89,7 @@ namespace JalriZo.Helper
                     // declarations that XmlSerializer writes there. XElement.ToString writes no
                     // declaration, so the body goes out without one.
                     xmlModel = RemoveAllNamespaces(xmlModel);
-                    byte[] buffer = System.Text.Encoding.UTF8.GetBytes(xmlModel);
+                    byte[] buffer = Encoding.UTF8.GetBytes(xmlModel);
                     content = new ByteArrayContent(buffer);
                     content.Headers.ContentType = new MediaTypeHeaderValue("text/xml");
                 }
@@ -109,8 +108,7 @@ namespace JalriZo.Helper
                     string responseXML = response.Content.ReadAsStringAsync().Result;
                     responseXML = RemoveAllNamespaces(responseXML);
                     responseXML = RemoveVersionNumber(responseXML);
-                    T_OUT result = ConvertFromXML<T_OUT>(responseXML);
-                    return result;
+                    return ConvertFromXML<T_OUT>(responseXML);
                 }
                 else
                     throw new Exception(response.ReasonPhrase);
@@ -137,10 +135,9 @@ namespace JalriZo.Helper
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
 
-            StringReader reader1 = new StringReader(data);
+            StringReader reader = new StringReader(data);
 
-            T result = (T)serializer.Deserialize(reader1);
-            return result;
+            return (T)serializer.Deserialize(reader);
         }
         #endregion
 
